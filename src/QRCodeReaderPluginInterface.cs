@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class QRCodeReaderPluginInterface
+{
+    /// <summary>
+    /// Each call creates a new reader. The prefab must carry BarcodeCam and Canvas, and the canvas
+    /// renders through the main camera.
+    /// </summary>
+    private static void _showReader( GameObject callbackObject )
+    {
+        GameObject canvasPrefeb = (GameObject)Resources.Load( "Prefab/QRCodeReaderForAndroid" );
+        GameObject obj = GameObject.Instantiate( canvasPrefeb );
+        BarcodeCam barcodeCam = obj.GetComponent<BarcodeCam>();
+        barcodeCam.callbackObject = callbackObject;
+        Canvas canvas = obj.GetComponent<Canvas>();
+        canvas.worldCamera = Camera.main;
+    }
+
+    public static void showReader(GameObject callbackObject)
+    {
+        _showReader( callbackObject );
+    }
+
+    public static void closeReader()
+    {
+    }
+}
