@@ -523,6 +523,10 @@ public class GameSceneManager : MonoBehaviour {
 			
 			return;
 		}
+
+		if (MoffunDataUtils.moffunType != MoffunDataUtils.NORMAL_MOFFUN_TYPE) {
+			SyncEvolutionTimer();
+		}
 		
 		// mpが上がり続ける問題の仮の対応
 		if (sadUntilTime > 0 && !feedDish.isShown) { // フードディッシュ表示中は経過しない
@@ -552,6 +556,20 @@ public class GameSceneManager : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// Shows the evolution time left; once it is up, the timer hides and the moffun changes back.
+	/// </summary>
+	void SyncEvolutionTimer() {
+		TimeSpan remainingTime = MoffunDataUtils.evolutionEndTime - DateTime.Now;
+		if (remainingTime.TotalSeconds > 0) {
+			evolutionTimer.SetActive(true);
+			evolutionTimerText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds);
+		} else {
+			evolutionTimer.SetActive(false);
+			moffunImage.ChangeMoffunType(true);
+		}
+	}
+
 	Vector2 GetPositionBaseMoffun(Vector2 touchPosition) {
 		// Converts a screen touch into coordinates relative to the moffun's lower-left corner on
 		// the canvas: the anchor point plus anchoredPosition gives the pivot position, and

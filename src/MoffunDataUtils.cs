@@ -158,6 +158,11 @@ public class MoffunDataUtils : MonoBehaviour {
 			} else {
 				_moffunType = MoffunDataUtils.NORMAL_MOFFUN_TYPE;
 			}
+
+			// evolution end time
+			if (PlayerPrefs.HasKey(MoffunDataUtils.PREFS_KEY_MOFFUN_EVOLUTION_END_TIME)) {
+				_evolutionEndTime = Utils.GetTimeFromUnixTime(long.Parse(PlayerPrefs.GetString(MoffunDataUtils.PREFS_KEY_MOFFUN_EVOLUTION_END_TIME)));
+			}
 			
 			isLoaded = true;
 
