@@ -43,7 +43,7 @@ public class TableViewController<T> : ViewController
         RectTransform content = CachedScrollRect.content;
         while( cells.Count < tableData.Count ) {
             TableViewCell<T> cell = Instantiate( cellBase );
-            cell.transform.SetParent( content );
+            cell.transform.SetParent( content, false );
             cells.Add( cell );
         }
 

@@ -1,6 +1,4 @@
 // Stand-in for the ZXing Unity front (ZXing.BarcodeReader for Color32 pixels): hands the frame to ZXing.Net's BarcodeReaderGeneric.
-using System;
-
 namespace ZXing
 {
     public class BarcodeReader : BarcodeReaderGeneric
@@ -12,11 +10,9 @@ namespace ZXing
             set { Options.TryInverted = value; }
         }
 
-        /// <summary>Decodes a frame given bottom row first (the engine's order); null when nothing is found. Null pixels throw.</summary>
+        /// <summary>Decodes a frame given bottom row first (the engine's order); null when nothing is found.</summary>
         public Result Decode(UnityEngine.Color32[] pixels, int width, int height)
         {
-            if (pixels == null) throw new ArgumentNullException(nameof(pixels));
-            if (width <= 0 || height <= 0 || pixels.Length < width * height) throw new ArgumentException("pixels do not fill " + width + "x" + height);
             // Grey levels, rows flipped to top first.
             var luminance = new byte[width * height];
             for (int y = 0; y < height; y++)

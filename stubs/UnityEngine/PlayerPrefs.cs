@@ -1,8 +1,8 @@
-// Stand-in for UnityEngine.PlayerPrefs: typed key/value pairs kept in PlayerPrefs.json in Application.persistentDataPath.
-using System;
+// Stand-in for UnityEngine.PlayerPrefs: typed key/value pairs in PlayerPrefs.json in
+// Application.persistentDataPath, read on first use and written on every change.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -10,137 +10,65 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        // Values are boxed int, float or string. The file: {"key":{"type":"int","value":3},...}
+        // Each value under its type's name: {"money":{"int":200},"moffunName":{"string":"タロウ"}}
         private static Dictionary<string, object> values;
-        private static readonly object gate = new object();
 
-        private static string FilePath
-        {
-            get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
-        }
+        private static string file { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
-        /// <summary>Drops the in-memory copy; the next use reads the file again.</summary>
-        internal static void Unload()
-        {
-            lock (gate) values = null;
-        }
+        /// <summary>Drops the values read; the next use reads the file again.</summary>
+        internal static void Unload() { values = null; }
 
         private static Dictionary<string, object> Values
         {
-            get
-            {
-                if (values == null) values = Read();
+            get {
+                if (values == null) {
+                    values = new Dictionary<string, object>();
+                    if (File.Exists(file)) {
+                        foreach (KeyValuePair<string, JsonNode> pair in JsonNode.Parse(File.ReadAllText(file)).AsObject()) {
+                            KeyValuePair<string, JsonNode> typed = pair.Value.AsObject().First();
+                            values[pair.Key] = typed.Key == "int" ? typed.Value.GetValue<int>()
+                                : typed.Key == "float" ? typed.Value.GetValue<float>() : (object)typed.Value.GetValue<string>();
+                        }
+                    }
+                }
                 return values;
             }
         }
 
-        private static Dictionary<string, object> Read()
-        {
-            var result = new Dictionary<string, object>();
-            string path = FilePath;
-            if (!File.Exists(path)) return result;
-            try
-            {
-                if (!(JsonNode.Parse(File.ReadAllText(path)) is JsonObject root)) return result;
-                foreach (var pair in root)
-                {
-                    if (!(pair.Value is JsonObject entry)) continue;
-                    string type = entry["type"] is JsonValue t && t.TryGetValue(out string ts) ? ts : null;
-                    JsonNode value = entry["value"];
-                    if (value == null) continue;
-                    if (type == "int") result[pair.Key] = value.GetValue<int>();
-                    else if (type == "float") result[pair.Key] = value.GetValueKind() == JsonValueKind.String
-                        ? float.Parse(value.GetValue<string>(), CultureInfo.InvariantCulture) : value.GetValue<float>();
-                    else if (type == "string") result[pair.Key] = value.GetValue<string>();
-                }
-            }
-            catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is FormatException)
-            {
-                Debug.Log("PlayerPrefs: unreadable " + path + ": " + e.Message);
-            }
-            return result;
-        }
-
         private static void Write()
         {
-            var root = new JsonObject();
-            foreach (var pair in Values)
-            {
-                JsonNode value;
-                string type;
-                if (pair.Value is int i) { type = "int"; value = JsonValue.Create(i); }
-                else if (pair.Value is float f) { type = "float"; value = JsonValue.Create(f); }
-                else { type = "string"; value = JsonValue.Create((string)pair.Value); }
-                root[pair.Key] = new JsonObject { ["type"] = type, ["value"] = value };
+            JsonObject root = new JsonObject();
+            foreach (KeyValuePair<string, object> pair in Values) {
+                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
+                root[pair.Key] = new JsonObject { [type] = pair.Value is int i ? JsonValue.Create(i) : pair.Value is float f ? JsonValue.Create(f) : JsonValue.Create((string)pair.Value) };
             }
-            var options = new JsonSerializerOptions
-            {
-                WriteIndented = true,
-                Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
-                NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals,
-            };
-            string path = FilePath;
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            string temp = path + ".tmp";
-            File.WriteAllText(temp, root.ToJsonString(options));
-            File.Move(temp, path, true);
+            File.WriteAllText(file, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
         }
 
         private static void Set(string key, object value)
         {
-            if (key == null) throw new ArgumentNullException(nameof(key));
-            lock (gate)
-            {
-                Values[key] = value;
-                Write();
-            }
+            Values[key] = value;
+            Write();
         }
 
         private static T Get<T>(string key, T defaultValue)
         {
-            lock (gate)
-            {
-                return key != null && Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
-            }
+            return Values.TryGetValue(key, out object value) && value is T typed ? typed : defaultValue;
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value ?? ""); }
-
-        public static int GetInt(string key) { return Get(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static string GetString(string key) { return Get(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-
-        public static bool HasKey(string key)
-        {
-            lock (gate) return key != null && Values.ContainsKey(key);
-        }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
+        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         public static void DeleteKey(string key)
         {
-            lock (gate)
-            {
-                if (key != null && Values.Remove(key)) Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate)
-            {
-                Values.Clear();
+            if (Values.Remove(key)) {
                 Write();
             }
-        }
-
-        /// <summary>Every change is already written; this writes the file once more.</summary>
-        public static void Save()
-        {
-            lock (gate) Write();
         }
     }
 }
