@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public static string root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-        internal static void Unload() { cache.Clear(); }
-
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }

@@ -28,24 +28,6 @@ namespace UnityEngine
         public static string activeSceneName;
         internal static string pendingScene;
 
-        /// <summary>Forgets every object and all engine state, as a new process would start.</summary>
-        public static void Reset()
-        {
-            foreach (GameObject go in objects.ToList()) {
-                go.destroyed = true;
-            }
-            objects.Clear();
-            destroyQueue.Clear();
-            pendingScene = null;
-            activeSceneName = null;
-            building = false;
-            Time.time = 0;
-            Time.frameCount = 0;
-            Input.EndFrame();
-            PlayerPrefs.Unload();
-            Resources.Unload();
-        }
-
         /// <summary>Objects are made without Awake until EndBuild, as a scene is deserialized.</summary>
         public static void BeginBuild() { building = true; }
 
@@ -114,7 +96,6 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             foreach (Behaviour b in LiveBehaviours()) {
                 if (!b.started && IsLive(b)) {
                     b.started = true;
@@ -393,7 +374,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return 1f / 30f; } }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Screen
@@ -434,7 +414,6 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Out.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }
     }

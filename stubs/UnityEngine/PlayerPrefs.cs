@@ -15,9 +15,6 @@ namespace UnityEngine
 
         private static string file { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
-        /// <summary>Drops the values read; the next use reads the file again.</summary>
-        internal static void Unload() { values = null; }
-
         private static Dictionary<string, object> Values
         {
             get {
