@@ -15,16 +15,6 @@ public class TableViewController<T> : ViewController
 
     private List<TableViewCell<T>> cells = new List<TableViewCell<T>>();
 
-    ScrollRect cachedScrollRect;
-    public ScrollRect CachedScrollRect {
-        get {
-            if( cachedScrollRect == null ) {
-                cachedScrollRect = GetComponent<ScrollRect>();
-            }
-            return cachedScrollRect;
-        }
-    }
-
     /// <summary>
     /// Subclasses override this to give each row its height. The base gives 0.
     /// </summary>
@@ -40,7 +30,7 @@ public class TableViewController<T> : ViewController
     protected void UpdateContents()
     {
         cellBase.gameObject.SetActive( false );
-        RectTransform content = CachedScrollRect.content;
+        RectTransform content = GetComponent<ScrollRect>().content;
         while( cells.Count < tableData.Count ) {
             TableViewCell<T> cell = Instantiate( cellBase );
             cell.transform.SetParent( content, false );
