@@ -179,7 +179,7 @@ public class ShopTests
                     Assert.Equal(-top, cell.Top.y, 3);
                     top += cell.Height;
                 }
-                Assert.Equal(top, table.CachedScrollRect.content.sizeDelta.y, 3);
+                Assert.Equal(top, table.GetComponent<UnityEngine.UI.ScrollRect>().content.sizeDelta.y, 3);
                 PictureBookItemTableViewCell[] all = table.GetComponentsInChildren<PictureBookItemTableViewCell>(true);
                 Assert.Equal(Enumerable.Range(0, 11), all.Where(c => c.gameObject.activeSelf).Select(c => c.DataIndex).OrderBy(i => i));
                 Assert.Equal(12, all.Length); // and the hidden template
