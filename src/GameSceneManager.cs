@@ -109,17 +109,6 @@ public class GameSceneManager : MonoBehaviour {
 			OnClickFriend(friendButton);
 		});
 
-		// Title
-		if (isTitleShown) {
-			titleScreen.SetActive(true);
-		} else {
-			// When returning from another scene the title is skipped and motion starts at once.
-			Destroy(titleScreen);
-			isMotionTypeCanceled = false;
-			SyncMotionType(true);
-			moffunImage.SetMoffunMovePosition();
-		}
-
 		// Result Mode
 		resultScreen.SetActive(false);
 		moffunAngelIcon.gameObject.SetActive(false);
@@ -137,6 +126,17 @@ public class GameSceneManager : MonoBehaviour {
 		pictureBookDialogBgRectTransform.gameObject.SetActive(false);
 		roomDialogBgRectTransform.gameObject.SetActive(false);
 		evolutionTimer.SetActive(false);
+
+		// Title
+		if (isTitleShown) {
+			titleScreen.SetActive(true);
+		} else {
+			// When returning from another scene the title is skipped and motion starts at once.
+			Destroy(titleScreen);
+			isMotionTypeCanceled = false;
+			SyncMotionType(true);
+			moffunImage.SetMoffunMovePosition();
+		}
 		
 		// Call delegate
 		gameTimeUtils.SetOnDayTypeChangeDelegate(delegate() {
@@ -385,7 +385,10 @@ public class GameSceneManager : MonoBehaviour {
 			if (sadUntilTime < 0) {
 				SetSadUntilTime();
 			}
-			friendHiddenMotionType = -1;
+			// A forced change to 0 hides a friend, so its marker stays.
+			if (forcedMotionType < 0) {
+				friendHiddenMotionType = -1;
+			}
 			break;
 		case 1:
 		case 2:

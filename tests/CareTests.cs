@@ -221,6 +221,8 @@ public class CareTests
         Assert.False(friend.buttonRectTransform.GetComponent<Button>().interactable);
         run.Run("wait 8");
         Assert.True(friend == null, "gone");
+        Force(run, 7);
+        Assert.Equal(0, run.Game.moffunImage.motionType);
         Assert.Equal("{\"friendIndex\":3,\"gettingCount\":1}", PlayerPrefs.GetString("friendGettingInfo_3"));
     });
 
