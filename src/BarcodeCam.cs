@@ -15,7 +15,7 @@ public class BarcodeCam : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Frame size is read when the camera starts and is used for decoding.
+		// The size read here may be a placeholder until the first frame; Update reads it with each frame.
 		if(camTexture != null) {
 			camTexture.Play();
 			W = camTexture.width;
@@ -62,6 +62,8 @@ public class BarcodeCam : MonoBehaviour
 		// A new frame is taken only after the decoder has used the last one.
 		if(pixels == null && camTexture != null) {
 			pixels = camTexture.GetPixels32();
+			W = camTexture.width;
+			H = camTexture.height;
 		}
 	}
 

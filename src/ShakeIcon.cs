@@ -35,6 +35,8 @@ public class ShakeIcon : MonoBehaviour {
 			"onupdate", "OnFadeAnimation"
 		));
 
+		// A running shake is stopped so the count starts again for this one.
+		this.StopAllCoroutines ();
 		this.shakeAnimationCount = 0;
 		this.StartCoroutine (this.SetAngle (true));
 	}
