@@ -137,7 +137,7 @@ public class CommonData : MonoBehaviour
     {
         // Only friend indexes 0 to 10 are read. An info saved under any other friendIndex is
         // stored but never reloaded.
-        for (int i = 0; i < 11; i++)
+        for (int i = 0; i < FriendDataUtils.FRIEND_NUM; i++)
         {
             String jsonStr = PlayerPrefs.GetString(PREFS_KEY_FRIEND_GETTING_INFO_PREFIX + i, String.Empty);
             if (jsonStr.Length > 0)

@@ -67,7 +67,7 @@ public class FriendButton : MonoBehaviour {
 		Vector2 buttonSize = buttonRectTransform.sizeDelta;
 
 		// Width in a 1136-high reference space; at 16:9 this is about 2019.
-		float screenWidth = 1136f * Screen.width / Screen.height;
+		float screenWidth = Utils.CANVAS_HEIGHT * Screen.width / Screen.height;
 
 		const float MARGIN = 0.3f;
 

@@ -102,8 +102,8 @@ public class GameSceneManager : MonoBehaviour {
 	
 	void Start () {
 		// Initialize
-		canvasRate = 1136f / Screen.height;
-		canvasSize = new Vector2(Screen.width * 1136f / Screen.height, 1136f);
+		canvasRate = Utils.CANVAS_HEIGHT / Screen.height;
+		canvasSize = new Vector2(Screen.width * Utils.CANVAS_HEIGHT / Screen.height, Utils.CANVAS_HEIGHT);
 		// Friend buttons are created from this prefab by Show, and each routes its tap back here.
 		friendButtonPrefab.SetOnClickFriendDelegate(delegate(FriendButton friendButton) {
 			OnClickFriend(friendButton);
@@ -931,8 +931,8 @@ public class GameSceneManager : MonoBehaviour {
 		SoundUtils.PlayButtonSE();
 		ShowDialog(pictureBookDialogBgRectTransform);
 		pictureBookTable.LoadData();
-		// The book total is fixed at 11 here; the numerator is the count of friends ever met.
-		pictureBookCompleteRateText.text = CommonData.friendGettingInfoDictionary.Count + "/" + 11;
+		// The book total is FRIEND_NUM; the numerator is the count of friends ever met.
+		pictureBookCompleteRateText.text = CommonData.friendGettingInfoDictionary.Count + "/" + FriendDataUtils.FRIEND_NUM;
 		// The menu is hidden without clearing the blocker because the next dialog replaces it.
 		HideDialog(menuDialogBgRectTransform, false);
 	}

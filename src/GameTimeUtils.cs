@@ -87,7 +87,7 @@ public class GameTimeUtils : MonoBehaviour {
 				}
 			} else {
 				// hash 90..99 gives results from 4 (Friend) up to 14.
-				return MoffunMotionTypeFriend + Math.Abs(key.GetHashCode()) % 11;
+				return MoffunMotionTypeFriend + Math.Abs(key.GetHashCode()) % FriendDataUtils.FRIEND_NUM;
 			}
 		}
 		

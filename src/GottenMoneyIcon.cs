@@ -32,7 +32,7 @@ public class GottenMoneyIcon : MonoBehaviour {
 		
 		// Reference canvas 1136 units high with width scaled by aspect; a 750x1334 screen gives
 		// about 639x1136.
-		Vector2 baseSize = new Vector2((float)Screen.width * 1136.0f / (float)Screen.height, 1136.0f);
+		Vector2 baseSize = new Vector2(Screen.width * Utils.CANVAS_HEIGHT / Screen.height, Utils.CANVAS_HEIGHT);
 		
 		for (int i = 0; i < amount; i++) {
 			

@@ -515,13 +515,13 @@ public class MoffunImage : Graphic {
 	public void SetMoffunMovePosition() {
 		var beforeSize = GetSize();
 		// 左右
-		float lx = -1136f * Screen.width / Screen.height / 2 + beforeSize.x * 0.3f;
-		float rx = 1136f * Screen.width / Screen.height / 2 - beforeSize.x * 0.3f;
+		float lx = -Utils.CANVAS_HEIGHT * Screen.width / Screen.height / 2 + beforeSize.x * 0.3f;
+		float rx = Utils.CANVAS_HEIGHT * Screen.width / Screen.height / 2 - beforeSize.x * 0.3f;
 		// 上下
 		float by = -568f;
 		// The top limit never rises above -113.6, and falls lower for taller sprites so they stay
 		// on screen.
-		float ty = Mathf.Min(-113.600006f, 568f - beforeSize.y);
+		float ty = Mathf.Min(Utils.MOTION_RECT_HEIGHT - 568f, 568f - beforeSize.y);
 		SetMoffunMovePosition(new Vector2(lx + Random.value * (rx - lx), by + Random.value * (ty - by)));
 	}
 	public void SetMoffunMovePosition(Vector2 _positionToMove, bool isHighSpeed = false) {

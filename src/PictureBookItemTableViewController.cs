@@ -11,7 +11,7 @@ public class PictureBookItemTableViewController : TableViewController<PictureBoo
 	public void LoadData() {
 		tableData = new System.Collections.Generic.List<PictureBookItemData>();
 
-		for(int i = 0; i < 11; ++i) {
+		for(int i = 0; i < FriendDataUtils.FRIEND_NUM; ++i) {
 			PictureBookItemData data = new PictureBookItemData();
 			data.texture = FriendDataUtils.GetFriendSprite(i).texture;
 			if(CommonData.friendGettingInfoDictionary.ContainsKey(i)) {

@@ -61,14 +61,14 @@ public class RoomBg : MonoBehaviour {
 	void Start () {
 		// Canvas height is taken as 1136, so the visible width follows the screen aspect; e.g.
 		// 1080x1920 gives about 639.
-		float newX = 1136f * Screen.width / Screen.height;
-		float newY = 1136f;
+		float newX = Utils.CANVAS_HEIGHT * Screen.width / Screen.height;
+		float newY = Utils.CANVAS_HEIGHT;
 		float width = 640f;
 		// On screens wider than 640:1136 the background is widened and its height scaled to keep
 		// the 640:1136 ratio; e.g. 1536x2048 gives width 852 and height about 1512.
 		if (width < newX) {
 			width = newX;
-			newY = width * 1136f / 640f;
+			newY = width * Utils.CANVAS_HEIGHT / 640f;
 		}
 		bgRawImage.rectTransform.sizeDelta = new Vector2 (width, newY);
 

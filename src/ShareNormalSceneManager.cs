@@ -214,7 +214,7 @@ public class ShareNormalSceneManager : MonoBehaviour {
 			this.finalCaptureImage.texture = capture;
 
 			// Frame sized as the canvas, with a 20 px border on each side, then shrunk to 80%.
-			Vector2 imageSize = new Vector2 (1136f * Screen.width / Screen.height, 1136f);
+			Vector2 imageSize = new Vector2 (Utils.CANVAS_HEIGHT * Screen.width / Screen.height, Utils.CANVAS_HEIGHT);
 			this.finalCaptureImageSetRectTransform.sizeDelta = imageSize + new Vector2 (40f, 40f);
 			this.finalCaptureImageSetRectTransform.localScale = new Vector3 (1f, 1f, 1f);
 			iTween.ScaleTo (this.finalCaptureImageSetRectTransform.gameObject, iTween.Hash (

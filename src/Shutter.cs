@@ -25,8 +25,8 @@ public class Shutter : MonoBehaviour {
 		this.onFinishShutterDelegate = onFinishShutterDelegate_;
 		this.animationCompleteCount = 0;
 
-		float newX = 1136f * Screen.width / Screen.height;
-		Vector2 shutterPos = new Vector2 (newX, 1136f);
+		float newX = Utils.CANVAS_HEIGHT * Screen.width / Screen.height;
+		Vector2 shutterPos = new Vector2 (newX, Utils.CANVAS_HEIGHT);
 		// Half the screen diagonal in canvas units, with height taken as 1136, so the blades reach
 		// the corners.
 		float rShutter = shutterPos.magnitude / 2;
