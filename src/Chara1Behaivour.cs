@@ -32,7 +32,7 @@ public class Chara1Behaivour : CharaBehaviour {
 		// The character crosses to the mirrored x over 10 seconds; arriving at the far side calls
 		// OnFailGet and destroys it untapped.
 		iTween.MoveTo(gameObject,iTween.Hash("islocal",true,
-		                                     "time",(int)10,	"x",-xPos,					"easeType",iTween.EaseType.linear, "oncomplete","OnFailGet"));
+		                                     "time",10,	"x",-xPos,					"easeType",iTween.EaseType.linear, "oncomplete","OnFailGet"));
 	
 	}
 

@@ -36,11 +36,11 @@ public class Chara2Behaivour : CharaBehaviour {
 		                                           0.0f);
 		
 		iTween.MoveTo(gameObject,iTween.Hash("islocal",true,
-		                                     "time",(int)10,	"x", -xPos,					"easeType",iTween.EaseType.linear, "oncomplete","OnFailGet"));
+		                                     "time",10,	"x", -xPos,					"easeType",iTween.EaseType.linear, "oncomplete","OnFailGet"));
 		// The child image bobs up or down by 40 units once per second while the parent crosses, so
 		// vertical motion never changes the horizontal path.
 		iTween.MoveTo(transform.GetChild(0).gameObject,iTween.Hash("islocal", true,
-		                                                           "time",(int)1,
+		                                                           "time",1,
 		                                                           "y", MOVE_AMOUNT_Y * upDown,
 		                                                           "loopType",iTween.LoopType.pingPong,
 		                                                           "easeType",iTween.EaseType.easeInOutSine));

@@ -157,10 +157,10 @@ public class CommonData : MonoBehaviour
 
     public static void SaveFriendGettingInfo(FriendGettingInfo friendGettingInfo)
     {
-        JSONObject friednGettingInfoObject = new JSONObject();
-        friednGettingInfoObject.AddField("friendIndex", friendGettingInfo.friendIndex);
-        friednGettingInfoObject.AddField("gettingCount", friendGettingInfo.gettingCount);
-        SaveOneData(PREFS_KEY_FRIEND_GETTING_INFO_PREFIX + friendGettingInfo.friendIndex, friednGettingInfoObject.ToString());
+        JSONObject friendGettingInfoObject = new JSONObject();
+        friendGettingInfoObject.AddField("friendIndex", friendGettingInfo.friendIndex);
+        friendGettingInfoObject.AddField("gettingCount", friendGettingInfo.gettingCount);
+        SaveOneData(PREFS_KEY_FRIEND_GETTING_INFO_PREFIX + friendGettingInfo.friendIndex, friendGettingInfoObject.ToString());
 
         // The dictionary key and the PlayerPrefs key suffix are both friendIndex, which is why the
         // loader's slot i finds this entry again.

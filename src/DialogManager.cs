@@ -22,18 +22,18 @@ public class DialogManager : MonoBehaviour
     public delegate void CloseDelegate(bool isOk);
 
     /// <summary>
-    /// Each call loads the prefab and opens a new dialog. closeDeletega must not be null, because
+    /// Each call loads the prefab and opens a new dialog. closeDelegate must not be null, because
     /// both buttons invoke it.
     /// </summary>
-    public static void Show(string title, string message, DialogManager.DialogType type,DialogManager.CloseDelegate closeDeletega)
+    public static void Show(string title, string message, DialogManager.DialogType type,DialogManager.CloseDelegate closeDelegate)
     {
         GameObject canvasPrefab = (GameObject)Resources.Load("Prefab/DialogCanvas");
         GameObject obj = Instantiate(canvasPrefab);
         DialogManager manager = obj.GetComponent<DialogManager>();
-        manager.Initialize(title, message, type, closeDeletega);
+        manager.Initialize(title, message, type, closeDelegate);
     }
 
-    public void Initialize(string title, string message , DialogManager.DialogType type, DialogManager.CloseDelegate _closeDeletega)
+    public void Initialize(string title, string message , DialogManager.DialogType type, DialogManager.CloseDelegate _closeDelegate)
     {
         titleText.text = title;
         messageText.text = message;
@@ -42,7 +42,7 @@ public class DialogManager : MonoBehaviour
         // example, a 100-unit message gives 180 + 100 + 190 = 470.
         bgRectTransform.sizeDelta = new Vector2(bgRectTransform.sizeDelta.x, 180f + messageText.preferredHeight + 190f);
 
-        closeDelegate = _closeDeletega;
+        closeDelegate = _closeDelegate;
 
         switch (type)
         {

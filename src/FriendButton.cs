@@ -97,7 +97,7 @@ public class FriendButton : MonoBehaviour {
 
 	public FriendButton Show (int friendIndex){
 
-		GameObject copiedObject = GameObject.Instantiate (this.gameObject) as GameObject;//新しいキャラをクローンした感じ
+		GameObject copiedObject = GameObject.Instantiate (this.gameObject);//新しいキャラをクローンした感じ
 		copiedObject.SetActive (true);
 
 		Button copiedObjectButton = copiedObject.GetComponentInChildren<Button>();

@@ -52,7 +52,7 @@ public class GochanMessagePanel : MonoBehaviour {
 		}
 		
 		RectTransform myRect = GetComponent<RectTransform>();
-		myRect.anchoredPosition = new Vector2(myRect.anchoredPosition.x, (float)positionY);
+		myRect.anchoredPosition = new Vector2(myRect.anchoredPosition.x, positionY);
 		
 		// Starts fully hidden; the message background only scales in x, so it unrolls sideways.
 		this.gochanRectTransform.localScale = new Vector3(0.0f, 0.0f, 1.0f);
@@ -83,7 +83,7 @@ public class GochanMessagePanel : MonoBehaviour {
 		} else if (messageList.Count > 1) {
 			// The same list instance is passed on and consumed one entry per completion.
 			animationHashTable.Add("oncompleteparams", messageList);
-			animationHashTable.Add("oncomplete", "OnCompleteqMultipleMessageAnimation");
+			animationHashTable.Add("oncomplete", "OnCompleteMultipleMessageAnimation");
 		} else {
 			animationHashTable.Add("oncomplete", "OnCompleteAnimation");
 		}
@@ -140,7 +140,7 @@ public class GochanMessagePanel : MonoBehaviour {
 	/// skipping the gochan pop-in because gochan is still visible. The time is toValue − 0.25, so
 	/// one value still equals one second.
 	/// </summary>
-	public void OnCompleteqMultipleMessageAnimation (List<string> messageList) {
+	public void OnCompleteMultipleMessageAnimation (List<string> messageList) {
 		
 		messageList.RemoveAt(0);
 		this.gochanMessage_MessageText.text = messageList[0];
@@ -166,7 +166,7 @@ public class GochanMessagePanel : MonoBehaviour {
 		);
 		if (messageList.Count > 1) {
 			animationHashTable.Add("oncompleteparams", messageList);
-			animationHashTable.Add("oncomplete", "OnCompleteqMultipleMessageAnimation");
+			animationHashTable.Add("oncomplete", "OnCompleteMultipleMessageAnimation");
 		} else {
 			animationHashTable.Add("oncomplete", "OnCompleteAnimation");
 		}

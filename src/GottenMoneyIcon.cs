@@ -36,9 +36,9 @@ public class GottenMoneyIcon : MonoBehaviour {
 		
 		for (int i = 0; i < amount; i++) {
 			
-			GameObject iconPrefab = Instantiate(this.gameObject) as GameObject;
-			iconPrefab.SetActive(true);
-			GottenMoneyIcon gottenMoneyIcon = iconPrefab.GetComponent<GottenMoneyIcon>();
+			GameObject iconObject = Instantiate(this.gameObject);
+			iconObject.SetActive(true);
+			GottenMoneyIcon gottenMoneyIcon = iconObject.GetComponent<GottenMoneyIcon>();
 			
 			gottenMoneyIcon.transform.SetParent(this.transform.parent);
 			gottenMoneyIcon.transform.SetSiblingIndex(this.transform.GetSiblingIndex());
@@ -70,14 +70,14 @@ public class GottenMoneyIcon : MonoBehaviour {
 			// The completion parameter makes the counter show money minus the coins still in
 			// flight. For amount 3 the values are −2, −1, 0, so the last coin shows the full
 			// total.
-			iTween.MoveTo(iconPrefab, iTween.Hash(
+			iTween.MoveTo(iconObject, iTween.Hash(
 				"x", baseSize.x / 2.0f - 15.0f - 210.0f + 29.0f,
 				"y", baseSize.y / 2.0f - 128.0f - 20.0f,
 				"islocal", true,
 				"time", 1.0f,
 				"delay", delay,
 				"easetype", iTween.EaseType.easeOutQuad,
-				"oncompletetarget", iconPrefab.gameObject,
+				"oncompletetarget", iconObject,
 				"oncompleteparams", -amount + i + 1,
 				"oncomplete", "OnCompleteAnimation"
 				));
@@ -92,7 +92,7 @@ public class GottenMoneyIcon : MonoBehaviour {
 				"time", 0.5f,
 				"delay", delay,
 				"easetype", iTween.EaseType.easeOutExpo,
-				"oncompletetarget", iconPrefab.gameObject,
+				"oncompletetarget", iconObject,
 				"oncomplete", "OnCompleteIconJumpUpAnimation"
 				));
 		}

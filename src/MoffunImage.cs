@@ -373,25 +373,25 @@ public class MoffunImage : Graphic {
 		}
 
 		// actionを更新する
-		Texture2D tmp;
+		Texture2D frameTexture;
 		if(isReverseAnimation) {
 			if(animationFrameIndex == 0) {
-				tmp = animationTextureArray[animationIndex][0];
+				frameTexture = animationTextureArray[animationIndex][0];
 			} else {
 				// Reverse play keeps frame 0 first and then runs the rest backwards, e.g. for 13
 				// frames, index 1 shows frame 12.
-				tmp = animationTextureArray[animationIndex][animationTextureArray[animationIndex].Length - 1 - (animationFrameIndex - 1)];
+				frameTexture = animationTextureArray[animationIndex][animationTextureArray[animationIndex].Length - 1 - (animationFrameIndex - 1)];
 			}
 		} else {
 			if(animationTextureArray.Length <= animationIndex || animationTextureArray[animationIndex].Length <= animationFrameIndex) {
 				return;
 			}
-			tmp = animationTextureArray[animationIndex][animationFrameIndex];
+			frameTexture = animationTextureArray[animationIndex][animationFrameIndex];
 		}
 
 		// Only on a frame change is the material rebuilt and the item and dish overlay synced.
-		if(texture_ != tmp) {
-			texture_ = tmp;
+		if(texture_ != frameTexture) {
+			texture_ = frameTexture;
 			SetMaterialDirty();
 			if(animationItemTextureArray[animationIndex] == null) {
 				itemRawImage.gameObject.SetActive(false);
@@ -632,11 +632,11 @@ public class MoffunImage : Graphic {
 		vertexBottomLeft.uv0 = new Vector2(0, 0);
 
 		// 対角線で三角形を作るが、拡大処理によって頂点の位置が入れ替わるため、描画順も分ける
-		var totalFactorTx = tx > 0.5;
-		var totalFactorTy = ty > 0.5;
+		var isGrabRight = tx > 0.5;
+		var isGrabTop = ty > 0.5;
 		// The diagonal is chosen by quadrant so that the warped corners don't fold the triangles
 		// over.
-		if(totalFactorTx ^ totalFactorTy) {
+		if(isGrabRight ^ isGrabTop) {
 			vh.AddUIVertexQuad(new UIVertex[] { vertexBottomRight, vertexTopRight, vertexTopLeft, vertexBottomLeft });
 		} else {
 			vh.AddUIVertexQuad(new UIVertex[] { vertexBottomLeft, vertexBottomRight, vertexTopRight, vertexTopLeft });

@@ -8,8 +8,8 @@ public class QRCodeReaderPluginInterface
     /// </summary>
     private static void _showReader( GameObject callbackObject )
     {
-        GameObject canvasPrefeb = (GameObject)Resources.Load( "Prefab/QRCodeReaderForAndroid" );
-        GameObject obj = GameObject.Instantiate( canvasPrefeb );
+        GameObject canvasPrefab = (GameObject)Resources.Load( "Prefab/QRCodeReaderForAndroid" );
+        GameObject obj = GameObject.Instantiate( canvasPrefab );
         BarcodeCam barcodeCam = obj.GetComponent<BarcodeCam>();
         barcodeCam.callbackObject = callbackObject;
         Canvas canvas = obj.GetComponent<Canvas>();

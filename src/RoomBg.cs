@@ -148,7 +148,7 @@ public class RoomBg : MonoBehaviour {
 
 		// Every item array must have an entry for each RoomType value, or this index throws.
 		for (int i = 0; i < itemImageFileNameArray[selectedRoomTypeInt].Length; i++) {
-			GameObject someObj = GameObject.Instantiate (this.someRawImagePrefab.gameObject) as GameObject;
+			GameObject someObj = GameObject.Instantiate (this.someRawImagePrefab.gameObject);
 			someObj.SetActive (true);
 
 			someObj.name = RoomBg.SOME_ITEM_NAME;

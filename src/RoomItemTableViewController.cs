@@ -18,7 +18,7 @@ public class RoomItemTableViewController : TableViewController<RoomItemData> {
 			for (int i = 0; i < RoomDataUtils.ROOM_TYPE_NUM; i++) {
 				RoomType roomType = (RoomType) i;
 				this.tableData.Add (new RoomItemData () {
-					roomType = (RoomType) i,
+					roomType = roomType,
 					texture = RoomDataUtils.GetRoomIcon (roomType),
 					name = RoomDataUtils.GetRoomName (roomType),
 					explanation = RoomDataUtils.GetRoomExplanation (roomType),

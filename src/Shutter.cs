@@ -32,7 +32,7 @@ public class Shutter : MonoBehaviour {
 		float rShutter = shutterPos.magnitude / 2;
 
 		for (int i = 0; i < Shutter.SHUTTER_NUM; i++) {
-			GameObject shutter = GameObject.Instantiate (this.shutterPrefab.gameObject) as GameObject;
+			GameObject shutter = GameObject.Instantiate (this.shutterPrefab.gameObject);
 			shutter.SetActive (true);
 			shutter.transform.SetParent (this.shutterPrefab.transform.parent);
 			shutter.transform.SetAsLastSibling ();
@@ -63,7 +63,7 @@ public class Shutter : MonoBehaviour {
 				param.Add ("oncompletetarget", this.gameObject);
 				param.Add ("oncomplete", "OnCompleteShutterAnimation");
 			}
-			iTween.RotateAdd (shutter.gameObject, param);
+			iTween.RotateAdd (shutter, param);
 		}
 	}
 
