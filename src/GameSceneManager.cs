@@ -1109,8 +1109,8 @@ public class GameSceneManager : MonoBehaviour {
 	public void OnClickResultBackToTitleButton() {
 		SoundUtils.PlayButtonSE();
 		ShareNormalSceneManager.ResetResultData();
-		// Reloading this scene restarts the game; isTitleShown is no longer set, so the title is
-		// skipped.
+		// Reloading this scene restarts the game; ResetResultData sets isTitleShown, so the title
+		// shows.
 		SceneManager.LoadScene("3_game");
 	}
 
